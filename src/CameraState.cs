@@ -1,0 +1,6 @@
+public enum CameraState
+{
+    Steady,
+    LookAt,
+    MoveTowards
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class ChangableTexts
+{
+    public string key;
+    public UnityEngine.UI.Text text;
+}

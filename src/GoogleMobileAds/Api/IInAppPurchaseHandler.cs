@@ -1,0 +1,11 @@
+namespace GoogleMobileAds.Api
+{
+    public interface IInAppPurchaseHandler
+    {
+        void OnInAppPurchaseFinished(IInAppPurchaseResult result);
+
+        bool IsValidPurchase(string sku);
+
+        string AndroidPublicKey { get; }
+    }
+}

@@ -1,0 +1,7 @@
+public enum TutorialState
+{
+    changeNail1,
+    changeNail2,
+    doubleClickTarget1,
+    doubleClickTarget2
+}
