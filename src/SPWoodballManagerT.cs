@@ -143,7 +143,7 @@ public class SPWoodballManagerT : MonoBehaviour
                 ChangeTurn ();
 
                 // If it is AI turn and camera is in idle then AI will shoot
-                if (cameraScript.camState == CameraState.Idle)
+                if (cameraScript.camState == CameraState.Steady)
                     if (AIturn == true)
                         {
                             StartCoroutine ("AIShoot");
@@ -151,7 +151,7 @@ public class SPWoodballManagerT : MonoBehaviour
                         }
 
                 // And if the camera is in idle red cross sign wil also ınform about it
-                if (userSession.whoseTurn == WhoseTurn.localPlayer && cameraScript.camState == CameraState.Idle)
+                if (userSession.whoseTurn == WhoseTurn.localPlayer && cameraScript.camState == CameraState.Steady)
                     localCrossSign.SetActive(true);
             }
         }
@@ -255,7 +255,7 @@ public class SPWoodballManagerT : MonoBehaviour
     private void Shoot ()
     {
         // If user pick a shooting way in options it will respond
-        if (userSession.shoot1 == ObscuredShootType.shootType1)
+        if (userSession.shoot1 == 1)
         {
             shoot1 = true;
             shoot2 = false;
@@ -467,7 +467,7 @@ public class SPWoodballManagerT : MonoBehaviour
                                                 speed = 10f;
 
                                             // if camera is not idle you can not shoot it is opponent turn
-                                            if (cameraScript.camState == CameraState.Idle)
+                                            if (cameraScript.camState == CameraState.Steady)
                                                 {
                                                     // force applied by vecting direction ratio and multiply by fixed force
                                                     force = diff * speed * 0.4f;

@@ -68,7 +68,7 @@ public class TutorialCamera : MonoBehaviour {
 		
 		if (stepFinish) {
 			
-			if (cyaManager.currentState == TutorialState.AimMyBall) {
+			if (cyaManager.currentState == TutorialState.changeNail1) {
 
 				rotation = Quaternion.LookRotation (cyaManager.targetNail2.position - transform.position);
 				

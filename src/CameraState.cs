@@ -1,6 +1,0 @@
-public enum CameraState
-{
-    Steady,
-    LookAt,
-    MoveTowards
-}
