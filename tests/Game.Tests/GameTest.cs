@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+// Every test starts from a clean world, clean saved data and the game's statics as at start-up.
+public abstract class GameTest
+{
+	protected GameTest()
+	{
+		Host.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+		Host.Reset();
+		foreach (Type type in typeof(UIManager).Assembly.GetTypes().Where(t => !t.Name.Contains('<') && !t.IsGenericTypeDefinition))
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);
+			type.TypeInitializer?.Invoke(null, null);
+		}
+		AudioListener.volume = 1f;
+		Host.sceneBuilder = Scenes.Build;
+	}
+
+	// Loads a scene as the game does (through a frame) and lets it settle for a few frames.
+	protected static void Load(string scene, int frames = 3)
+	{
+		Host.LoadScene(scene);
+		for (int i = 0; i < frames; i++) Host.Frame();
+	}
+
+	// Starts the game as a player does: the splash sets up Play Games and fades into the main menu.
+	protected static void StartGame()
+	{
+		Load("Splash");
+		for (int i = 0; i < 300 && Application.loadedLevelName != "MainMenu"; i++) Host.Frame();
+		Host.Frame();
+	}
+
+	protected static Touch Finger(TouchPhase phase, float x, float y, float dx = 0f, float dy = 0f, int taps = 1)
+	{
+		return new Touch { phase = phase, position = new Vector2(x, y), deltaPosition = new Vector2(dx, dy), tapCount = taps };
+	}
+}
