@@ -32,6 +32,7 @@ public static class Scenes
 			new LanguageList { name = "tr", image = new Sprite { name = "tr" } } };
 		Make<UnityAdsManager>("UnityAdsManager").rewardZoneID = "REWARD_ZONE_ID";
 		Make<SocialManager>("SocialManager");
+		Make<InHouseAds>("InHouseAds");
 
 		UIManager ui = Make<UIManager>("UIManager");
 		ui.winCreateYourArea = Make<Animator>("winCreateYourArea");

@@ -18,11 +18,12 @@ namespace UnityEngine
 		internal Bounds WorldBounds(Vector3 center, Vector3 size)
 		{
 			Vector3 s = transform.lossyScale;
-			var b = new Bounds(transform.position + transform.rotation * new Vector3(center.x * s.x, center.y * s.y, center.z * s.z), Vector3.zero);
+			Vector3 middle = transform.position + transform.rotation * new Vector3(center.x * s.x, center.y * s.y, center.z * s.z);
+			var b = new Bounds(middle, Vector3.zero);
 			for (int i = 0; i < 8; i++)
 			{
 				var corner = new Vector3(((i & 1) == 0 ? -0.5f : 0.5f) * size.x * s.x, ((i & 2) == 0 ? -0.5f : 0.5f) * size.y * s.y, ((i & 4) == 0 ? -0.5f : 0.5f) * size.z * s.z);
-				b.Encapsulate(b.center + transform.rotation * corner);
+				b.Encapsulate(middle + transform.rotation * corner);
 			}
 			return b;
 		}

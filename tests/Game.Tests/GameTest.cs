@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 
 // Every test starts from a clean world, clean saved data and the game's statics as at start-up.
@@ -15,7 +16,13 @@ public abstract class GameTest
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);
-			type.TypeInitializer?.Invoke(null, null);
+			if (type.TypeInitializer == null) continue;
+			// Reflection will not run a static constructor twice: a direct call does.
+			var init = new DynamicMethod("", null, Type.EmptyTypes, type.Module, true);
+			ILGenerator il = init.GetILGenerator();
+			il.Emit(OpCodes.Call, type.TypeInitializer);
+			il.Emit(OpCodes.Ret);
+			init.Invoke(null, null);
 		}
 		AudioListener.volume = 1f;
 		Host.sceneBuilder = Scenes.Build;
