@@ -11,12 +11,21 @@ public abstract class GameTest
 	protected GameTest()
 	{
 		Host.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
-		Host.Reset();
-		foreach (Type type in typeof(UIManager).Assembly.GetTypes().Where(t => !t.Name.Contains('<') && !t.IsGenericTypeDefinition))
-		{
+		Restart(true);
+		Host.sceneBuilder = Scenes.Build;
+	}
+
+	// Starts the game's process anew, as between two runs: a clean world and the statics as at
+	// start-up; the saved data is kept unless cleared.
+	protected static void Restart(bool clearData = false)
+	{
+		Host.Reset(clearData);
+		Type[] types = typeof(UIManager).Assembly.GetTypes().Where(t => !t.Name.Contains('<') && !t.IsGenericTypeDefinition).ToArray();
+		foreach (Type type in types)
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);
-			if (type.TypeInitializer == null) continue;
+		foreach (Type type in types.Where(t => t.TypeInitializer != null))
+		{
 			// Reflection will not run a static constructor twice: a direct call does.
 			var init = new DynamicMethod("", null, Type.EmptyTypes, type.Module, true);
 			ILGenerator il = init.GetILGenerator();
@@ -25,7 +34,6 @@ public abstract class GameTest
 			init.Invoke(null, null);
 		}
 		AudioListener.volume = 1f;
-		Host.sceneBuilder = Scenes.Build;
 	}
 
 	// Loads a scene as the game does (through a frame) and lets it settle for a few frames.

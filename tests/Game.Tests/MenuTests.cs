@@ -75,6 +75,7 @@ public class MenuTests : GameTest
 	public void StarsFollowTheScoreThresholds(int score, int stars)
 	{
 		ObscuredPrefs.SetInt("Score", score);
+		Restart();
 		Load("MainMenu");
 		Assert.Equal(stars, Stars());
 	}
@@ -123,7 +124,7 @@ public class MenuTests : GameTest
 		s.isOrbitUsed = s.isChatUsed = true;
 		UI.OptionsShootBtnClick();
 		Host.ApplicationPause(true);
-		Host.Reset(false);
+		Restart();
 		s = UserSessionScript.Instance;
 		Assert.Equal((120, 80, 1, 0.4f, 3), ((int)s.score, s.Coin, (int)s.language, (float)s.soundVolume, (int)s.graphicLevel));
 		Assert.Equal((0, 1, false), ((int)s.shoot1, (int)s.shoot2, (bool)s.shootDirectionOnOff));
@@ -139,11 +140,11 @@ public class MenuTests : GameTest
 		UserSessionScript.Instance.Coin = 60;
 		Assert.Equal("60", label.text);
 		Host.ApplicationPause(false);
-		Host.Reset(false);
+		Restart();
 		Assert.Equal(50, UserSessionScript.Instance.Coin);
 		UserSessionScript.Instance.Coin = 65;
 		Host.ApplicationQuit();
-		Host.Reset(false);
+		Restart();
 		Assert.Equal(65, UserSessionScript.Instance.Coin);
 	}
 
@@ -210,7 +211,7 @@ public class MenuTests : GameTest
 		Assert.Equal("TÜRKÇE", UI.languageText.text);
 		Host.ApplicationQuit();
 		Host.LoadScene("None");
-		Host.Reset(false);
+		Restart();
 		LanguageManager.Instance.ChangeLanguage("en");
 		Load("MainMenu");
 		Assert.Equal(("TÜRKÇE", "tr", false), (UI.languageText.text, LanguageManager.Instance.LoadedLanguage, Open(UI.pupVersionInfo)));

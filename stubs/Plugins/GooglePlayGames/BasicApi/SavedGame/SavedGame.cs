@@ -88,7 +88,11 @@ namespace GooglePlayGames.BasicApi.SavedGame
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
         {
             string path = PathOf(metadata.Filename, ".sav");
-            completedCallback(SavedGameRequestStatus.Success, File.Exists(path) ? File.ReadAllBytes(path) : new byte[0]);
+            byte[] data = File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
+            // The read is answered on the next frame, as the service answers later: the game waits with its popup.
+            var answer = new UnityEngine.GameObject("SavedGameRead");
+            UnityEngine.Object.DontDestroyOnLoad(answer);
+            answer.AddComponent<NextFrame>().callback = () => completedCallback(SavedGameRequestStatus.Success, data);
         }
 
         // The picker selects the newest saved game; with none there is nothing to pick and it is closed.
@@ -101,6 +105,17 @@ namespace GooglePlayGames.BasicApi.SavedGame
                 callback(SelectUIStatus.UserClosedUI, null);
             else
                 callback(SelectUIStatus.SavedGameSelected, new SavedGameMetadata(Path.GetFileNameWithoutExtension(newest.Name)));
+        }
+    }
+
+    internal class NextFrame : UnityEngine.MonoBehaviour
+    {
+        internal Action callback;
+
+        void Update()
+        {
+            Destroy(gameObject);
+            callback();
         }
     }
 }
