@@ -13,10 +13,17 @@ public class InHouseAds : MonoBehaviour
     }
 
     // The ad panel registers itself while the scene loads and stays hidden until it is shown,
-    // so its active state tells whether the ad is showing
+    // so its active state tells whether the ad is showing. It is shown just before a scene load,
+    // so it is kept across loads (as AdManager is) and a later scene's panel gives way to it
     private void Awake()
     {
+        if (instance != null && instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         instance = this;
+        DontDestroyOnLoad(gameObject);
         gameObject.SetActive(false);
     }
 
