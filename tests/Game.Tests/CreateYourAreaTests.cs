@@ -21,15 +21,6 @@ public class CreateYourAreaTests : GameTest
 
 	static Vector3 V(float x, float z, float y = 0.2f) { return new Vector3(x, y, z); }
 
-	static T Make<T>(string name, int layer, Vector3 pos, Vector3 scale) where T : Component
-	{
-		T c = Scenes.Make<T>(name);
-		c.gameObject.layer = layer;
-		c.transform.position = pos;
-		c.transform.localScale = scale;
-		return c;
-	}
-
 	static Transform Indicator(float x, float z)
 	{
 		Transform t = new GameObject("Indicator").transform;

@@ -51,6 +51,16 @@ public abstract class GameTest
 		Host.Frame();
 	}
 
+	// A scene object on a layer, placed and scaled.
+	protected static T Make<T>(string name, int layer, Vector3 pos, Vector3 scale) where T : Component
+	{
+		T c = Scenes.Make<T>(name);
+		c.gameObject.layer = layer;
+		c.transform.position = pos;
+		c.transform.localScale = scale;
+		return c;
+	}
+
 	protected static Touch Finger(TouchPhase phase, float x, float y, float dx = 0f, float dy = 0f, int taps = 1)
 	{
 		return new Touch { phase = phase, position = new Vector2(x, y), deltaPosition = new Vector2(dx, dy), tapCount = taps };

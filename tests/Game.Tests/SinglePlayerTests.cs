@@ -20,15 +20,6 @@ public class SinglePlayerTests : GameTest
 		Host.sceneBuilder = name => { if (name == "SinglePlayer") BuildSinglePlayer(); else Scenes.Build(name); };
 	}
 
-	static T Make<T>(string name, int layer, Vector3 pos, Vector3 scale) where T : Component
-	{
-		T c = Scenes.Make<T>(name);
-		c.gameObject.layer = layer;
-		c.transform.position = pos;
-		c.transform.localScale = scale;
-		return c;
-	}
-
 	static void Trigger(string tag, Vector3 pos, Vector3 scale)
 	{
 		BoxCollider box = Make<BoxCollider>(tag, 0, pos, scale);
