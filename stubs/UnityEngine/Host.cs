@@ -218,7 +218,7 @@ namespace UnityEngine
 
 		// Gives a script's unset serialized references blank objects, as a scene file would:
 		// public fields (not HideInInspector) of an engine object type, and empty arrays.
-		public static void Fill(Component script)
+		internal static void Fill(Component script)
 		{
 			if (!(script is MonoBehaviour) || script.GetType().Assembly == typeof(Object).Assembly) return;
 			for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
