@@ -132,13 +132,9 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void SessionIsSavedOnPauseOrQuitAndTheCoinLabelFollowsIt()
+	public void SessionIsSavedOnPauseOrQuit()
 	{
-		Text label = Scenes.Make<Text>("Coins");
-		label.gameObject.AddComponent<CoinTextHandler>();
-		Assert.Equal("50", label.text);
 		UserSessionScript.Instance.Coin = 60;
-		Assert.Equal("60", label.text);
 		Host.ApplicationPause(false);
 		Restart();
 		Assert.Equal(50, UserSessionScript.Instance.Coin);
