@@ -1,7 +1,6 @@
 // Stand-in for Unity's engine: UnityEngine.Object, the base of every scene object and asset.
 // A destroyed object compares equal to null and is false as a bool, as in Unity.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
