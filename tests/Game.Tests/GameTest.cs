@@ -34,6 +34,8 @@ public abstract class GameTest
 			init.Invoke(null, null);
 		}
 		AudioListener.volume = 1f;
+		// Nothing leaves this machine: the game's addresses point at a closed local port unless a test serves them.
+		Host.urlRewrite = url => "http://127.0.0.1:9" + new Uri(url).PathAndQuery;
 	}
 
 	// Loads a scene as the game does (through a frame) and lets it settle for a few frames.
