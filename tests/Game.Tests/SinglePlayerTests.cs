@@ -17,6 +17,7 @@ public class SinglePlayerTests : GameTest
 
 	public SinglePlayerTests()
 	{
+		goldEvery = 4;
 		Host.sceneBuilder = name => { if (name == "SinglePlayer") BuildSinglePlayer(); else Scenes.Build(name); };
 	}
 
@@ -26,6 +27,9 @@ public class SinglePlayerTests : GameTest
 		box.isTrigger = true;
 		box.gameObject.tag = tag;
 	}
+
+	// Every how many spawns a gold coin comes: set before the scene, since a coin may spawn at once.
+	static int goldEvery = 4;
 
 	static void BuildSinglePlayer()
 	{
@@ -54,6 +58,7 @@ public class SinglePlayerTests : GameTest
 		spawn.spawnArea = Make<Renderer>("SpawnArea", 0, new Vector3(0f, 0.3f, 1.1f), new Vector3(0.2f, 0.1f, 0.4f)).gameObject;
 		spawn.goldPrefab = Prefab("GoldCoin");
 		spawn.silverPrefab = Prefab("SilverCoin");
+		spawn.goldCoinSpawnCount = goldEvery;
 
 		Camera cam = manager.cam = Make<Camera>("Main Camera", 0, new Vector3(0f, 2.5f, -3f), Vector3.one);
 		cam.gameObject.tag = "MainCamera";
@@ -182,11 +187,11 @@ public class SinglePlayerTests : GameTest
 	[Theory]
 	[InlineData(4, "SilverCoin", 1, false)]
 	[InlineData(0, "GoldCoin", 3, true)]
-	public void PickedCoinsCountAndArePaidWithTheWinDoubledAtNight(int goldEvery, string tag, int worth, bool night)
+	public void PickedCoinsCountAndArePaidWithTheWinDoubledAtNight(int every, string tag, int worth, bool night)
 	{
 		if (night) ObscuredPrefs.SetString("CurrentDayNightMode", "NightTime");
+		goldEvery = every;
 		Play();
-		UnityEngine.Object.FindObjectOfType<RandomSpawnCoin>().goldCoinSpawnCount = goldEvery;
 		for (int i = 0; i < 1300 && GameObject.FindGameObjectsWithTag(tag).Length < 2; i++) Host.Frame(0.05f);
 		Pull(new Vector3(0f, 0.2f, -1f));
 		Host.Run(1f);

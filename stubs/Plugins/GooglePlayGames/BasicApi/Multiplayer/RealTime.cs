@@ -63,7 +63,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 
         public void CreateWithInvitationScreen(uint minOpponents, uint maxOpponents, uint variant, RealTimeMultiplayerListener listener)
         {
-            Open(listener, new Participant("p_opponent", "Opponent"), null);
+            CreateQuickGame(minOpponents, maxOpponents, variant, listener);
         }
 
         // The inbox picks the newest invitation; with none the user can only close it.
