@@ -126,7 +126,7 @@ namespace UnityEngine
 		{
 			foreach (Rigidbody body in GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody>()).ToArray())
 			{
-				if (!body.isKinematic && body.velocity != Vector3.zero)
+				if (!body.isKinematic && body.velocity.sqrMagnitude > 0f)
 				{
 					body.transform.position += body.velocity * dt;
 					float speed = body.velocity.magnitude;

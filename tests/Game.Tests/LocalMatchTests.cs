@@ -38,7 +38,7 @@ public class LocalMatchTests : GameTest
 		Rigidbody body = coin.AddComponent<Rigidbody>();
 		coin.AddComponent<LineRenderer>();
 		wb = coin.AddComponent<WoodballManagerT>();
-		wb.forceMultiplier = 4f;
+		wb.forceMultiplier = 2.5f;
 		wb.timeToShowTimer = 5;
 		wb.totalShootTime = 15;
 		wb.goalSound = new AudioClip[2];
@@ -127,13 +127,15 @@ public class LocalMatchTests : GameTest
 		Assert.Equal("LocalMultiplayer", Application.loadedLevelName);
 		Assert.True(dm.IsSptPanel);
 		Assert.True(other == null);
-		Flick(new Vector3(0f, 0.05f, -1.2f));
+		Flick(new Vector3(0f, 0.05f, -1.8f));
 		Host.Run(3.5f);
 		Assert.Equal("1", dm.localPlayerScore.text);
 		Assert.True(wb.goalAnimator.gameObject.activeSelf);
 		Assert.Equal(new Vector3(0f, 0.4f, 0f), wb.transform.position);
 		Assert.Equal(WhoseTurn.otherPlayer, UserSessionScript.Instance.whoseTurn);
-		Host.Run(17f, 0.1f);
+		Flick(new Vector3(0f, 0.05f, 1.8f));
+		Host.Run(3.5f);
+		Assert.Equal("1", dm.otherPlayerScore.text);
 		Assert.Equal(WhoseTurn.localPlayer, UserSessionScript.Instance.whoseTurn);
 		Pick("GoldCoin");
 		Pick("GoldCoin");

@@ -45,7 +45,7 @@ public class SinglePlayerTests : GameTest
 		coin.gameObject.tag = "coin";
 		Rigidbody body = coin.gameObject.AddComponent<Rigidbody>();
 		WBAI ai = coin.gameObject.AddComponent<WBAI>();
-		ai.forceMultiplier = 6f;
+		ai.forceMultiplier = 4.5f;
 		ai.targets = new[] { new GameObject("AITarget").transform };
 		ai.targets[0].position = new Vector3(0f, 0.4f, -2f);
 		SPWoodballManagerT manager = coin.gameObject.AddComponent<SPWoodballManagerT>();
@@ -155,6 +155,9 @@ public class SinglePlayerTests : GameTest
 		Host.Run(6f);
 		Assert.Equal(1, (int)sp.otherScore);
 		Assert.Equal(WhoseTurn.localPlayer, UserSessionScript.Instance.whoseTurn);
+		Pull(new Vector3(0f, 0.2f, -1f));
+		Host.Run(2.5f);
+		Assert.Equal(2, (int)sp.localScore);
 		Assert.Empty(Host.errors);
 	}
 
