@@ -91,7 +91,9 @@ public class OnlineTests : GameTest
 
 	static string Lang(string key) { return LanguageManager.Instance.GetTextValue(key); }
 
-	static void Enter(string via, int variant)
+	// The room lists its players by id: an inviter sorting after "p_self" makes the local player first;
+	// "p_friend", like the quick match's "p_opponent", makes it second.
+	static void Enter(string via, int variant, string inviter = "p_friend")
 	{
 		UIManager ui = UIManager.Instance;
 		if (via == "quick" || via == "invite")
@@ -103,7 +105,7 @@ public class OnlineTests : GameTest
 		}
 		else
 		{
-			PlayGamesPlatform.Instance.RaiseInvitation(new Invitation("inv", new Participant("p_friend", "Friend"), variant), false);
+			PlayGamesPlatform.Instance.RaiseInvitation(new Invitation("inv", new Participant(inviter, "Friend"), variant), false);
 			Host.Frame();
 			Assert.True(ui.pupInvitation.GetBool("IsOpen"));
 			Assert.Equal("FRIEND " + Lang("Invite"), ui.invitationText.text);
@@ -115,22 +117,28 @@ public class OnlineTests : GameTest
 		Host.Frame();
 	}
 
+	// Pull-and-release from the middle of the screen, where the camera shows the coin.
+	static void Flick()
+	{
+		Host.Touch(Finger(TouchPhase.Began, 360, 640));
+		Host.Frame();
+		Host.Touch(Finger(TouchPhase.Moved, 360, 300));
+		Host.Frame();
+		Host.Touch(Finger(TouchPhase.Ended, 360, 300));
+	}
+
 	[Fact]
 	public void Job16_OnlineMatch()
 	{
 		StartGame();
-		Enter("quick", 4);
+		Enter("accept", 4, "p_zoe");
 		var c = OnlineMultiplayerController.Instance;
 		Assert.Equal("OnlineMultiplayer", Application.loadedLevelName);
 		Assert.Equal("PLAYER", c.localPlayerName.text);
 		Assert.Equal("NMJP", string.Concat(RT.SentMessages.Select(m => (char)m.Data[0])));
 		Assert.True(c.woodBallManager.isYourTurn);
 
-		Host.Touch(Finger(TouchPhase.Began, 360, 640));
-		Host.Frame();
-		Host.Touch(Finger(TouchPhase.Moved, 360, 300));
-		Host.Frame();
-		Host.Touch(Finger(TouchPhase.Ended, 360, 300));
+		Flick();
 		Host.Run(1f);
 		Assert.True(BitConverter.ToSingle(Sent('K'), 9) > 1f);
 		Assert.Equal("1", c.localPlayerScore.text);
@@ -138,6 +146,44 @@ public class OnlineTests : GameTest
 		Assert.Equal(Lang("YouWin"), c.localFinishText.text);
 		Assert.Equal(50 - 25 + 25 * 2, ObscuredPrefs.GetInt("Coin"));
 		Assert.Equal(3, ObscuredPrefs.GetInt("Score"));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void Job16_SecondPlayerWaitsForTheNailsThenPlaysAfterTheOpponentsKick()
+	{
+		StartGame();
+		Enter("accept", 3);
+		var c = OnlineMultiplayerController.Instance;
+		var w = c.woodBallManager;
+		MultiplayerManager m = MultiplayerManager.Instance;
+		Assert.False(w.isYourTurn);
+		Host.Run(1f);
+		Assert.True(c.GamePaused);
+		Assert.Equal(0f, Time.timeScale);
+		var nail = new GameObject("Nail");
+		nail.transform.position = new Vector3(0.7f, 0f, -1.5f);
+		m.SendNailsPositions(new[] { nail });
+		Deliver('P');
+		Host.Frame();
+		Assert.False(c.GamePaused);
+		Assert.Equal(new Vector3(0.7f, 0.4f, -1.5f), GameObject.FindGameObjectWithTag("localKaleNail").transform.position);
+
+		m.SendkickPosPack(new Vector3(4.1f, 0f, 0f));
+		Deliver('K');
+		Host.Run(2.1f);
+		m.SendFinalPosPack(w.transform.position);
+		Deliver('F');
+		Host.Frame();
+		Assert.True(w.isYourTurn);
+		// The camera turns and moves behind the coin, which shows in the middle of the screen.
+		var cam = w.localCamera.GetComponent<OnlineMultiplayerCamera>();
+		cam.camLookDumping = 60f;
+		cam.camMoveDumping = 100f;
+		Host.Run(1f);
+		Flick();
+		Host.Run(1f);
+		Assert.Equal("1", c.localPlayerScore.text);
 		Assert.Empty(Host.errors);
 	}
 
@@ -174,7 +220,7 @@ public class OnlineTests : GameTest
 	public void Job16_TurnMessagesRoundTrip()
 	{
 		StartGame();
-		Enter("quick", 3);
+		Enter("accept", 3, "p_zoe");
 		var w = MultiplayerWoodBallManager.Instance;
 		MultiplayerManager m = MultiplayerManager.Instance;
 		Transform local = GameObject.FindGameObjectWithTag("localKaleNail").transform;
@@ -272,7 +318,11 @@ public class OnlineTests : GameTest
 		var c = OnlineMultiplayerController.Instance;
 		if (cause == "left") RT.Listener.OnPeersDisconnected(new[] { "p_opponent" });
 		else if (cause == "pause") Host.ApplicationPause(true);
-		else Host.Run(8f, 0.25f);
+		else
+		{
+			Deliver('P');
+			Host.Run(8f, 0.25f);
+		}
 		Assert.True(c.IsDisconnected);
 		Assert.Equal(Lang(text), c.disconnectText.text);
 		Assert.Equal(0f, Time.timeScale);

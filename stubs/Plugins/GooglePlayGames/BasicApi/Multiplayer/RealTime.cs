@@ -137,6 +137,8 @@ namespace GooglePlayGames.BasicApi.Multiplayer
             Listener = listener;
             accepted = invitation;
             room = new List<Participant> { self, opponent };
+            // The service lists a room's participants sorted by their ids.
+            room.Sort((a, b) => string.CompareOrdinal(a.ParticipantId, b.ParticipantId));
             listener.OnRoomSetupProgress(50f);
             if (room != null) // the listener may have left the room during setup
                 listener.OnRoomConnected(true);
