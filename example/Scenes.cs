@@ -22,6 +22,9 @@ public static class Scenes
 	static void Splash()
 	{
 		Make<SplashScreen>("SplashScreen").image = Make<Image>("SplashImage");
+		// Both keep themselves across scene loads, so the first scene makes them once.
+		Make<UnityAdsManager>("UnityAdsManager").rewardZoneID = "REWARD_ZONE_ID";
+		Make<SocialManager>("SocialManager");
 	}
 
 	static void MainMenu()
@@ -30,8 +33,6 @@ public static class Scenes
 		Make<LanguageHandle>("LanguageHandle").languageList = new[] {
 			new LanguageList { name = "en", image = new Sprite { name = "en" } },
 			new LanguageList { name = "tr", image = new Sprite { name = "tr" } } };
-		Make<UnityAdsManager>("UnityAdsManager").rewardZoneID = "REWARD_ZONE_ID";
-		Make<SocialManager>("SocialManager");
 		Make<InHouseAds>("InHouseAds");
 
 		UIManager ui = Make<UIManager>("UIManager");

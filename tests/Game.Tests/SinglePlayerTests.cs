@@ -352,6 +352,10 @@ public class SinglePlayerTests : GameTest
 	public void Job13_ShareOnFacebookTwitter()
 	{
 		Play();
+		Again(false);
+		UIManager.Instance.winGameModesSinglePlayerBtnClick();
+		Host.Frame();
+		Begin();
 		Goals("LocalKale", 3);
 		sp.ShareWithTwitter();
 		Assert.True(SoomlaProfile.IsLoggedIn(Provider.TWITTER));
@@ -361,6 +365,13 @@ public class SinglePlayerTests : GameTest
 		Assert.True(EarnedCoin.Instance.gameObject.activeSelf);
 		Host.Frame();
 		Assert.False(sp.twitterBtn.interactable);
+		Again();
+		Begin();
+		Goals("LocalKale", 3);
+		Host.Frame();
+		Assert.False(sp.twitterBtn.interactable);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<SocialManager>());
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<UnityAdsManager>());
 		sp.ShareWithFacebook();
 		sp.ShareWithFacebook();
 		Assert.True(SocialManager.Instance.faceShared);
