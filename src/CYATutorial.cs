@@ -323,6 +323,9 @@ public class CYATutorial : MonoBehaviour
 
 	public void FixedNailPanelOkBtnClick ()
 	{
+		fixedNailPanel.SetBool ("IsOpen", false);
+		panelFadeBack.SetActive (false);
+		Time.timeScale = 1;
 		GamePaused = false;
 	}
 }

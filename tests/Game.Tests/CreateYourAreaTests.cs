@@ -170,6 +170,10 @@ public class CreateYourAreaTests : GameTest
 		Assert.False(m.enabled || t.playBtn.interactable);
 		t.WelComeStartBtnClick();
 		Drag(nails[0], V(-0.5f, -0.6f));
+		Touch(TouchPhase.Began, fixedNail.position);
+		Assert.True(t.fixedNailPanel.GetBool("IsOpen"));
+		t.FixedNailPanelOkBtnClick();
+		Assert.False(t.fixedNailPanel.GetBool("IsOpen") || t.panelFadeBack.activeSelf);
 		Host.Run(2f);
 		Assert.Equal(TutorialState.changeNail2, t.currentState);
 		Drag(nails[1], V(0.3f, -0.6f));
