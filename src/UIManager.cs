@@ -221,7 +221,7 @@ public class UIManager : MonoBehaviour {
 			contentText.text=userSession.announcementsContent;
 
 			int packageHasCode = ObscuredPrefs.GetInt("AnnouncementsHash");
-			int packageHashCode = contentText.text.GetHashCode();
+			int packageHashCode = TextHash(contentText.text);
 
 			if(packageHashCode != packageHasCode){
 				newImage.gameObject.SetActive(true);
@@ -703,6 +703,14 @@ public class UIManager : MonoBehaviour {
 	}
 
 
+	//The same hash for the same text in every run (string.GetHashCode differs from run to run)
+	static int TextHash(string text){
+		int hash = 0;
+		foreach(char c in text)
+			hash = hash*31 + c;
+		return hash;
+	}
+
 	IEnumerator AnnouncementsDownload(){
 		newImage.gameObject.SetActive(false);
 		announcementsBtn.interactable = announcementsBtn.blocksRaycasts = false;
@@ -716,7 +724,7 @@ public class UIManager : MonoBehaviour {
 			announcementsBtn.alpha = 1;
 			
 			int hasCode = ObscuredPrefs.GetInt("AnnouncementsHash");
-			int packageHashCode = content.GetHashCode();
+			int packageHashCode = TextHash(content);
 			
 			if(packageHashCode != hasCode){
 				newImage.gameObject.SetActive(true);
@@ -1272,7 +1280,7 @@ public class UIManager : MonoBehaviour {
 		BtnClickSoundPlay(0.3f);
 		pupAnnouncementsShow();
 		newImage.gameObject.SetActive(false);
-		ObscuredPrefs.SetInt("AnnouncementsHash", contentText.text.GetHashCode());
+		ObscuredPrefs.SetInt("AnnouncementsHash", TextHash(contentText.text));
 	}
 	
 	public void winGameModesSinglePlayerBtnClick(){
