@@ -89,6 +89,12 @@ public class SinglePlayerTests : GameTest
 	void Play(string finish = "")
 	{
 		StartGame();
+		FromMenu(finish);
+	}
+
+	// The main menu's single player button, then the match's start panels.
+	void FromMenu(string finish = "")
+	{
 		UIManager.Instance.winGameModesSinglePlayerBtnClick();
 		Host.Frame();
 		Begin(finish);
@@ -261,9 +267,7 @@ public class SinglePlayerTests : GameTest
 		Assert.Equal(1, InterstitialAd.ShownCount);
 		Again(false);
 		Assert.Equal(1, InterstitialAd.ShownCount);
-		UIManager.Instance.winGameModesSinglePlayerBtnClick();
-		Host.Frame();
-		Begin();
+		FromMenu();
 		Again(false);
 		Assert.Equal(2, InterstitialAd.ShownCount);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
@@ -353,9 +357,7 @@ public class SinglePlayerTests : GameTest
 	{
 		Play();
 		Again(false);
-		UIManager.Instance.winGameModesSinglePlayerBtnClick();
-		Host.Frame();
-		Begin();
+		FromMenu();
 		Goals("LocalKale", 3);
 		sp.ShareWithTwitter();
 		Assert.True(SoomlaProfile.IsLoggedIn(Provider.TWITTER));
