@@ -128,6 +128,7 @@ public class CameraCYA : MonoBehaviour
     {
         if (touch.phase == TouchPhase.Began)
         {
+            mouseOrbit = false;
             ray = cam.ScreenPointToRay(touch.position);
             if (Physics.Raycast(ray, out rayhit, 10f, lmb | lmc))
             {

@@ -151,6 +151,7 @@ public class DeadMatchLocalCameraT : MonoBehaviour
     {
         if (touch.phase == TouchPhase.Began)
         {
+            mouseOrbit = false;
             ray = cam.ScreenPointToRay(touch.position);
             if (Physics.Raycast(ray, out rayhit, 10, lmc | lmb) && !rayhit.transform.tag.Equals("coin"))
             {

@@ -141,6 +141,7 @@ public class DeadMatchOtherCameraT : MonoBehaviour {
     {
         if (touch.phase == TouchPhase.Began)
         {
+            mouseOrbit = false;
             ray = cam.ScreenPointToRay(touch.position);
             if (Physics.Raycast(ray, out rayhit, 10, lmc | lmb) && !rayhit.transform.tag.Equals("coin"))
             {

@@ -125,6 +125,7 @@ public class SPCameraT : MonoBehaviour
         // orbit mode
         if (touch.phase == TouchPhase.Began)
         {
+            mouseOrbit = false;
             ray = cam.ScreenPointToRay(touch.position);
             if (Physics.Raycast(ray, out rayhit, 10.0f, (lmb | lmc)))
             {

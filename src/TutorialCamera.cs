@@ -221,6 +221,7 @@ public class TutorialCamera : MonoBehaviour {
 			
 		if (touch.phase == TouchPhase.Began) {
 			
+			mouseOrbit = false;
 			ray = Camera.main.ScreenPointToRay (touch.position);
 			
 			if (Physics.Raycast (ray, out rayhit, 10, lmb | lmc)) {

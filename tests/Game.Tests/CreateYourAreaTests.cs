@@ -83,12 +83,12 @@ public class CreateYourAreaTests : GameTest
 		m.coin = c.gameObject;
 	}
 
-	static void Touch(TouchPhase phase, Vector3 at, int taps = 1)
+	static void Touch(TouchPhase phase, Vector3 at, int taps = 1, float dx = 0f)
 	{
 		Transform c = Camera.main.transform;
 		Vector3 d = Quaternion.Inverse(c.rotation) * (at - c.position);
 		float tan = 0.57735f, w = Screen.width, h = Screen.height;
-		Host.Touch(Finger(phase, (d.x / d.z / (tan * w / h) + 1f) * w / 2f, (d.y / d.z / tan + 1f) * h / 2f, taps: taps));
+		Host.Touch(Finger(phase, (d.x / d.z / (tan * w / h) + 1f) * w / 2f, (d.y / d.z / tan + 1f) * h / 2f, dx, taps: taps));
 		Host.Frame();
 	}
 
@@ -244,6 +244,24 @@ public class CreateYourAreaTests : GameTest
 		Host.Run(1f);
 		Transform cam = Camera.main.transform;
 		Assert.True(Vector3.Dot(cam.forward, (p - cam.position).normalized) > 0.9999f);
+	}
+
+	[Fact]
+	public void OnlyADragStartedOnTheBoardOrbitsTheCamera()
+	{
+		Editor();
+		Transform cam = Camera.main.transform;
+		cam.GetComponent<CameraCYA>().mouseOrbitSpeed = 10f;
+		Host.Frame();
+		Quaternion steady = cam.rotation;
+		Touch(TouchPhase.Began, V(1f, 1f));
+		Touch(TouchPhase.Moved, V(1f, 1f), dx: 30f);
+		Quaternion orbited = cam.rotation;
+		Assert.True(Quaternion.Angle(steady, orbited) > 1f);
+		Touch(TouchPhase.Canceled, V(1f, 1f));
+		Touch(TouchPhase.Began, coin.position);
+		Touch(TouchPhase.Moved, coin.position, dx: 30f);
+		Assert.Equal(orbited, cam.rotation);
 	}
 
 	[Theory]

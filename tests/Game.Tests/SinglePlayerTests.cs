@@ -120,12 +120,12 @@ public class SinglePlayerTests : GameTest
 	}
 
 	// Touches the screen where a world point shows through the main camera (ScreenPointToRay inverted).
-	static void Touch(TouchPhase phase, Vector3 at)
+	static void Touch(TouchPhase phase, Vector3 at, float dx = 0f)
 	{
 		Camera cam = Camera.main;
 		Vector3 d = Quaternion.Inverse(cam.transform.rotation) * (at - cam.transform.position);
 		float tan = (float)Math.Tan(cam.fieldOfView * Math.PI / 360), w = Screen.width, h = Screen.height;
-		Host.Touch(Finger(phase, (d.x / d.z / (tan * w / h) + 1f) * w / 2f, (d.y / d.z / tan + 1f) * h / 2f));
+		Host.Touch(Finger(phase, (d.x / d.z / (tan * w / h) + 1f) * w / 2f, (d.y / d.z / tan + 1f) * h / 2f, dx));
 		Host.Frame();
 	}
 
@@ -178,6 +178,24 @@ public class SinglePlayerTests : GameTest
 		Assert.False(sp.IsFinishPanel);
 		Goals("OtherKale", 1);
 		Assert.True(sp.IsFinishPanel);
+	}
+
+	[Fact]
+	public void AimingAfterACancelledOrbitLeavesTheCameraStill()
+	{
+		Play();
+		Transform cam = Camera.main.transform;
+		cam.GetComponent<SPCameraT>().mouseOrbitSpeed = 10f;
+		Vector3 board = new Vector3(1f, 0.2f, 1.5f);
+		Touch(TouchPhase.Began, board);
+		Quaternion steady = cam.rotation;
+		Touch(TouchPhase.Moved, board, 30f);
+		Assert.True(Quaternion.Angle(steady, cam.rotation) > 1f);
+		Touch(TouchPhase.Canceled, board);
+		Quaternion orbited = cam.rotation;
+		Touch(TouchPhase.Began, coin.position);
+		Touch(TouchPhase.Moved, new Vector3(0f, 0.2f, -1f), 30f);
+		Assert.Equal(orbited, cam.rotation);
 	}
 
 	[Fact]
