@@ -102,4 +102,9 @@ public class TeamFlagItem : MonoBehaviour {
             }
         }
     }
+
+    void OnDestroy()
+    {
+        ownedItems.Clear();
+    }
 }
