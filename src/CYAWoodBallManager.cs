@@ -180,6 +180,7 @@ public class CYAWoodBallManager : MonoBehaviour
                         if (rayhit.transform.tag.Equals("coin"))
                         {
                             coinPicked = false;
+                            lineRenderer.enabled = false;
                             return;
                         }
                         coinPicked = false;

@@ -146,10 +146,11 @@ public class DayNightModeItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Rebuilds the button text in the new language from ownership and the current mode.
+    /// Rebuilds the title, and the button text from ownership and the current mode, in the new language.
     /// </summary>
     void OnChangeLanguage(LanguageManager thisLanguageManager)
     {
+        titleText.text = languageManager.GetTextValue(title);
         if (isItemOwned)
         {
             if (currentMode.Equals(title))

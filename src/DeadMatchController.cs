@@ -241,7 +241,7 @@ public class DeadMatchController : MonoBehaviour
 
         if (!string.IsNullOrEmpty(scoreInputField.text))
         {
-            finishScore = int.Parse(scoreInputField.text);
+            finishScore = int.TryParse(scoreInputField.text, out int score) ? score : 0;
         }
         if (finishScore < 3)
         {
@@ -270,7 +270,7 @@ public class DeadMatchController : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(scoreInputField.text))
         {
-            finishScore = int.Parse(scoreInputField.text);
+            finishScore = int.TryParse(scoreInputField.text, out int score) ? score : 0;
         }
 
         if (finishScore < 3)

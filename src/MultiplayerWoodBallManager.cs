@@ -413,6 +413,7 @@ public class MultiplayerWoodBallManager : MonoBehaviour {
                         if (rayhit.transform.tag.Equals("coin")) {
                             coinPicked = false;
                             slider.gameObject.SetActive(false);
+                            lineRenderer.enabled = false;
                             slider.value = 0;
                             return;
                         }

@@ -371,6 +371,8 @@ public class SPWoodballManagerT : MonoBehaviour
                                     if (rayhit.transform.tag.Equals("coin"))
                                     {
                                         coinPicked = false;
+                                        slider.gameObject.SetActive (false);
+                                        lineRenderer.enabled = false;
                                         return;
                                     }
                                     // if it is goo

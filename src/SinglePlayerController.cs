@@ -195,7 +195,7 @@ public class SinglePlayerController : MonoBehaviour
         coinText.text = coinCount.ToString();
                 // Check for the finish score
         if (!string.IsNullOrEmpty(scoreInputField.text))
-            finishScore = int.Parse(scoreInputField.text);
+            finishScore = int.TryParse(scoreInputField.text, out int score) ? score : 0;
 
                 // If ıt is less than 3 number of goal is 3 is the minimum
         if (finishScore < 3)
@@ -217,7 +217,7 @@ public class SinglePlayerController : MonoBehaviour
     public void ScoreFieldEnd()
     {
         if (!string.IsNullOrEmpty(scoreInputField.text))
-            finishScore = int.Parse(scoreInputField.text);
+            finishScore = int.TryParse(scoreInputField.text, out int score) ? score : 0;
         if (finishScore < 3)
             scoreInputField.text = "3";
     }

@@ -56,7 +56,7 @@ public class UnityAdsManager : MonoBehaviour
             earnedcoin.OpenPanel();
 			Text coinText = earnedcoin.gameObject.GetComponentInChildren<Text>();
 			coinText.text = SmartLocalization.LanguageManager.Instance.GetTextValue ("EarnedCoinText").Replace("{1}", ProjectConsts.videoWatchCoin.ToString());
-			UserSessionScript.Instance.coin += ProjectConsts.videoWatchCoin;
+			UserSessionScript.Instance.Coin += ProjectConsts.videoWatchCoin;
             
             CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("Coin", (int)UserSessionScript.Instance.coin);
 			break;

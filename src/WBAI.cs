@@ -75,6 +75,7 @@ public class WBAI : MonoBehaviour
         {
             coin.AddForce(validDirections[Random.Range(0, validDirections.Count)] * Random.Range(1.8f, forceMultiplier), ForceMode.Impulse);
             validDirections.Clear();
+            maxDistance = 0;
         }
         else
         {

@@ -394,6 +394,8 @@ public class WoodballManagerT : MonoBehaviour
                         if (rayhit.transform.tag.Equals("coin") == true)
                         {
                             coinPicked = false;
+                            lineRenderer.enabled = false;
+                            slider.gameObject.SetActive(false);
                             return;
                         }
 
