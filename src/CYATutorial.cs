@@ -86,9 +86,9 @@ public class CYATutorial : MonoBehaviour
         targetNail1.GetChild(0).gameObject.SetActive(false);
         targetNail2.GetChild(0).gameObject.SetActive(false);
 
-        bool saveButtonEnabled = ObscuredPrefs.GetBool("TutorialCompleted");
+        bool tutorialCompleted = ObscuredPrefs.GetBool("TutorialCompleted");
 
-        if (saveButtonEnabled)
+        if (tutorialCompleted)
         {
             playBtn.alpha = 1;
             playBtn.blocksRaycasts = playBtn.interactable = true;

@@ -45,30 +45,30 @@ public class CYAWoodBallManager : MonoBehaviour
         lineRenderer = GetComponentInChildren<LineRenderer>();
         rigidBody = GetComponent<Rigidbody>();
         #region Load Textures From Save
-        string tempColorKey = ObscuredPrefs.GetString("CurrentCoinTexture");
-        if (string.IsNullOrEmpty(tempColorKey))
+        string textureKey = ObscuredPrefs.GetString("CurrentCoinTexture");
+        if (string.IsNullOrEmpty(textureKey))
         {
-            tempColorKey = "WB";
+            textureKey = "WB";
         }
         coinMaterial.shader = Shader.Find("Mobile/Specular (1Directional)");
         coinMaterial.SetFloat("_Shininess", 0.68f);
-        Texture tex = Resources.Load<Texture>("CoinTextures/" + tempColorKey);
+        Texture tex = Resources.Load<Texture>("CoinTextures/" + textureKey);
         coinMaterial.SetTexture("_MainTex", tex);
-        tex = Resources.Load<Texture>("CoinTextures/" + tempColorKey + "-Gloss");
+        tex = Resources.Load<Texture>("CoinTextures/" + textureKey + "-Gloss");
         coinMaterial.SetTexture("_Gloss", tex);
 
-        tempColorKey = ObscuredPrefs.GetString("CurrentFlagTexture");
-        if (string.IsNullOrEmpty(tempColorKey))
+        textureKey = ObscuredPrefs.GetString("CurrentFlagTexture");
+        if (string.IsNullOrEmpty(textureKey))
         {
-            tempColorKey = "WBR";
+            textureKey = "WBR";
         }        
-        tex = Resources.Load<Texture>("FlagTextures/" + tempColorKey);
+        tex = Resources.Load<Texture>("FlagTextures/" + textureKey);
         localFlagMaterial.SetTexture("_MainTex", tex);
-        Sprite flagSprite = Resources.Load<Sprite>("FlagTextures/" + tempColorKey + "-FLAG");
-        tempColorKey = tempColorKey.Equals("WBB") ? "WBR" : "WBB";
-        tex = Resources.Load<Texture>("FlagTextures/" + tempColorKey);
+        Sprite flagSprite = Resources.Load<Sprite>("FlagTextures/" + textureKey + "-FLAG");
+        textureKey = textureKey.Equals("WBB") ? "WBR" : "WBB";
+        tex = Resources.Load<Texture>("FlagTextures/" + textureKey);
         opponentFlagMaterial.SetTexture("_MainTex", tex);
-        flagSprite = Resources.Load<Sprite>("FlagTextures/" + tempColorKey + "-FLAG");
+        flagSprite = Resources.Load<Sprite>("FlagTextures/" + textureKey + "-FLAG");
 
         tahtaMat.shader = Shader.Find("Mobile/SpecularDetail (1Directional2ETC)");
         tahtaMat.SetFloat("_Shininess", 0.458f);
@@ -228,9 +228,9 @@ public class CYAWoodBallManager : MonoBehaviour
                         if (GetComponent<Collider>().bounds.Contains(pos))
                         {
                             finishTime = Time.time;
-                            float tt = finishTime - startTime;
-                            float ds = (pos - kickStartPos).magnitude;
-                            float speed = ds / tt;
+                            float timeInterval = finishTime - startTime;
+                            float distance = (pos - kickStartPos).magnitude;
+                            float speed = distance / timeInterval;
                             diff = (pos - kickStartPos).normalized;
                             coinPicked = false;
                             if (speed >= 10)

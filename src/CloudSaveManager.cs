@@ -175,7 +175,7 @@ public class CloudSaveManager
 				
 					// The loaded score also goes to the UI calculator so the displayed state
 					// follows the restored value.
-					uiManager.PlayerStartCalculator(value);
+					uiManager.PlayerStarCalculator(value);
 				
 				}else if(innerSplit[0].Equals("Coin"))
 				{
@@ -192,18 +192,18 @@ public class CloudSaveManager
 					// The whole list is stored as one string, and each hyphen-separated name is
 					// also set as its own owned flag.
 					ObscuredPrefs.SetString("OwnedCoins", innerSplit[1]);
-					string[] tempString = innerSplit[1].Split('-');
+					string[] titles = innerSplit[1].Split('-');
 					
-					foreach(string item in tempString)
+					foreach(string item in titles)
 					{
 						ObscuredPrefs.SetBool(item, true);
 					}
 				}else if(innerSplit[0].Equals("OwnedFlags"))
 				{
 					ObscuredPrefs.SetString("OwnedFlags", innerSplit[1]);
-					string[] tempString = innerSplit[1].Split('-');
+					string[] titles = innerSplit[1].Split('-');
 					
-					foreach(string item in tempString)
+					foreach(string item in titles)
 					{
 						ObscuredPrefs.SetBool(item, true);
 					}

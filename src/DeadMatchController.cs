@@ -140,8 +140,8 @@ public class DeadMatchController : MonoBehaviour
         LanguageManager languageManager = LanguageManager.Instance;
         languageManager.ChangeLanguage(LanguageHandle.Instance.languageList[(int)UserSessionScript.Instance.language].name);
 
-        int hasRated = PlayerPrefs.GetInt("SeenInstSetBefore");
-        if (hasRated == 0)
+        int seenBefore = PlayerPrefs.GetInt("SeenInstSetBefore");
+        if (seenBefore == 0)
         {
             instructionPanel.gameObject.SetActive(true);
             IsInstructionPanel = true;
@@ -421,13 +421,13 @@ public class DeadMatchController : MonoBehaviour
     {
         opponentVsScore.text = otherScore.ToString();
         localVsScore.text = localScore.ToString();
-        string currentMod = ObscuredPrefs.GetString("CurrentDayNightMode");
+        string dayNight = ObscuredPrefs.GetString("CurrentDayNightMode");
 
         if (localPlayerWins)
         {
             localFinishText.text = LanguageManager.Instance.GetTextValue("YouWin");
             otherFinishText.text = LanguageManager.Instance.GetTextValue("YouLost");
-            if (currentMod.Equals("NightTime"))
+            if (dayNight.Equals("NightTime"))
             {
                 UserSessionScript.Instance.coin += ProjectConsts.matchWinCoin * 2;
             }
@@ -451,7 +451,7 @@ public class DeadMatchController : MonoBehaviour
         }
 
 
-        if (currentMod.Equals("NightTime"))
+        if (dayNight.Equals("NightTime"))
         {
             UserSessionScript.Instance.coin += totalLocalCoin * 2;
         }

@@ -326,7 +326,7 @@ public class MultiplayerManager : RealTimeMultiplayerListener
 			playerScore=BitConverter.ToInt32 (data, 1);
 			OnlineMultiplayerController game =OnlineMultiplayerController.Instance;
 			if (game) {
-				game.PlayerStartCalculator(playerScore, game.otherStarContainer);
+				game.PlayerStarCalculator(playerScore, game.otherStarContainer);
 			}
 		}
 		else if(data [0]=='G'){
@@ -528,32 +528,32 @@ public class MultiplayerManager : RealTimeMultiplayerListener
 	}
 
 
-	private byte[] dummyName;
+	private byte[] nameBytes;
 	public void SendNamePack()
 	{
-		dummyName=System.Text.Encoding.Unicode.GetBytes (myself.DisplayName);
-		namePack=new byte[dummyName.Length+1];
+		nameBytes=System.Text.Encoding.Unicode.GetBytes (myself.DisplayName);
+		namePack=new byte[nameBytes.Length+1];
 		namePack [0] = (byte)'N';			
-		Array.Copy (dummyName, 0, namePack, 1, dummyName.Length);
+		Array.Copy (nameBytes, 0, namePack, 1, nameBytes.Length);
 		PlayGamesPlatform.Instance.RealTime.SendMessage (true, opponent.ParticipantId, namePack);
 	}
 
 	public void SendChatMessage(string message)
 	{
-		byte[] dummyMessage=System.Text.Encoding.Unicode.GetBytes (message);
-		byte[] chatPack=new byte[dummyMessage.Length+1];
+		byte[] messageBytes=System.Text.Encoding.Unicode.GetBytes (message);
+		byte[] chatPack=new byte[messageBytes.Length+1];
 		chatPack [0] = (byte)'O';			
-		Array.Copy (dummyMessage, 0, chatPack, 1, dummyMessage.Length);
+		Array.Copy (messageBytes, 0, chatPack, 1, messageBytes.Length);
 		PlayGamesPlatform.Instance.RealTime.SendMessage (true, opponent.ParticipantId, chatPack);
 	}
 
 	public void SendFlag(string currentFlag)
 	{
-		byte[] dummyMessage=System.Text.Encoding.Unicode.GetBytes (currentFlag);
-		byte[] chatPack=new byte[dummyMessage.Length+1];
-		chatPack [0] = (byte)'J';			
-		Array.Copy (dummyMessage, 0, chatPack, 1, dummyMessage.Length);
-		PlayGamesPlatform.Instance.RealTime.SendMessage (true, opponent.ParticipantId, chatPack);
+		byte[] flagBytes=System.Text.Encoding.Unicode.GetBytes (currentFlag);
+		byte[] flagPack=new byte[flagBytes.Length+1];
+		flagPack [0] = (byte)'J';			
+		Array.Copy (flagBytes, 0, flagPack, 1, flagBytes.Length);
+		PlayGamesPlatform.Instance.RealTime.SendMessage (true, opponent.ParticipantId, flagPack);
 	}
 	byte[] nailsTransformPack;
 	public void SendNailsPositions( GameObject[] nails)

@@ -173,8 +173,8 @@ public class OnlineMultiplayerController : MonoBehaviour {
 		var languageManager = LanguageManager.Instance;
 		languageManager.ChangeLanguage(LanguageHandle.Instance.languageList[(int)userSession.language].name);
 
-		MultiplayerManager mgmr=MultiplayerManager.Instance;
-		mgmr.playAgainRequestReceived=false;
+		MultiplayerManager mPManager=MultiplayerManager.Instance;
+		mPManager.playAgainRequestReceived=false;
 
 
 		Screen.sleepTimeout=SleepTimeout.NeverSleep;
@@ -183,18 +183,18 @@ public class OnlineMultiplayerController : MonoBehaviour {
         coinText.text=coinCount.ToString();
 		userSession.coin -= userSession.gameTypeCost;
 		ObscuredPrefs.SetInt("Coin",(int)userSession.coin);
-		localPlayerName.text=mgmr.myself.DisplayName.ToUpper();
+		localPlayerName.text=mPManager.myself.DisplayName.ToUpper();
 		chatContent.text += "<color=#808080ff>"+localPlayerName.text+" "+languageManager.GetTextValue("ConnectedGame")+"</color>\n";
-		PlayerStartCalculator(userSession.score,localStarContainer);
+		PlayerStarCalculator(userSession.score,localStarContainer);
 		
-			if(!String.IsNullOrEmpty(mgmr.opponentName))
+			if(!String.IsNullOrEmpty(mPManager.opponentName))
 			{
-				otherPlayerName.text=mgmr.opponentName.ToUpper();
+				otherPlayerName.text=mPManager.opponentName.ToUpper();
 				chatContent.text += "<color=#808080ff>"+otherPlayerName.text+" "+languageManager.GetTextValue("ConnectedGame")+"</color>\n";
 			}
-		if(mgmr.playerScore!=-1)
+		if(mPManager.playerScore!=-1)
 		{
-			PlayerStartCalculator(mgmr.playerScore,otherStarContainer);
+			PlayerStarCalculator(mPManager.playerScore,otherStarContainer);
 		}
 	}
 	
@@ -613,7 +613,7 @@ public class OnlineMultiplayerController : MonoBehaviour {
 		AudioSource.PlayClipAtPoint(btnClickSound,Vector3.zero,volume);
 	}
 
-	public void PlayerStartCalculator(int score,Transform container)
+	public void PlayerStarCalculator(int score,Transform container)
 	{
 		int starCount=1;
 		if(score>=0 && score<=50)

@@ -95,29 +95,29 @@ public class OwnedItemsInit : MonoBehaviour
 
 		if (Application.loadedLevel != 3) {
 			//Local Flag Texture
-			string localCurrentFlagTexture = ObscuredPrefs.GetString ("CurrentFlagTexture");
+			string currentFlagTexture = ObscuredPrefs.GetString ("CurrentFlagTexture");
 
-			if (string.IsNullOrEmpty (localCurrentFlagTexture)) {
-				localCurrentFlagTexture = "WBR";
+			if (string.IsNullOrEmpty (currentFlagTexture)) {
+				currentFlagTexture = "WBR";
 			}
 
-			Texture localFlagTexture = Resources.Load<Texture> ("FlagTextures/" + localCurrentFlagTexture);
-			localFlagMaterial.SetTexture ("_MainTex", localFlagTexture);
-			localCrossSign.SetTexture ("_MainTex", localFlagTexture);
+			Texture flagTexture = Resources.Load<Texture> ("FlagTextures/" + currentFlagTexture);
+			localFlagMaterial.SetTexture ("_MainTex", flagTexture);
+			localCrossSign.SetTexture ("_MainTex", flagTexture);
 
-			Sprite localFlagSprite = Resources.Load<Sprite> ("FlagTextures/" + localCurrentFlagTexture + "-FLAG");
-			localFlagImage.sprite = localFlagSprite;
-			localVsFlag.sprite = localFlagSprite;
+			Sprite flagSprite = Resources.Load<Sprite> ("FlagTextures/" + currentFlagTexture + "-FLAG");
+			localFlagImage.sprite = flagSprite;
+			localVsFlag.sprite = flagSprite;
 
 			//Opponent Flag Texture
-			localCurrentFlagTexture = localCurrentFlagTexture.Equals ("WBB") ? "WBR" : "WBB";
-			localFlagTexture = Resources.Load<Texture> ("FlagTextures/" + localCurrentFlagTexture);
-			opponentFlagMaterial.SetTexture ("_MainTex", localFlagTexture);
-			opponentCrossSign.SetTexture ("_MainTex", localFlagTexture);
+			currentFlagTexture = currentFlagTexture.Equals ("WBB") ? "WBR" : "WBB";
+			flagTexture = Resources.Load<Texture> ("FlagTextures/" + currentFlagTexture);
+			opponentFlagMaterial.SetTexture ("_MainTex", flagTexture);
+			opponentCrossSign.SetTexture ("_MainTex", flagTexture);
 
-			localFlagSprite = Resources.Load<Sprite> ("FlagTextures/" + localCurrentFlagTexture + "-FLAG");
-			opponentFlagImage.sprite = localFlagSprite;
-			opponentVsFlag.sprite = localFlagSprite;
+			flagSprite = Resources.Load<Sprite> ("FlagTextures/" + currentFlagTexture + "-FLAG");
+			opponentFlagImage.sprite = flagSprite;
+			opponentVsFlag.sprite = flagSprite;
 		}
 	}
 }

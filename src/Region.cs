@@ -7,7 +7,7 @@ public class Region : MonoBehaviour
     public ObscuredBool allowPlay = true;
     Renderer objRenderer;
     Bounds bounds;
-    static GameObject[] objs;
+    static GameObject[] nails;
     CreateYourAreaManager createAreaManager;
 
     void Awake()
@@ -17,7 +17,7 @@ public class Region : MonoBehaviour
         objRenderer = GetComponent<Renderer>();
         objRenderer.enabled = false;
         bounds = objRenderer.bounds;
-        objs = GameObject.FindGameObjectsWithTag("localKaleNail");
+        nails = GameObject.FindGameObjectsWithTag("localKaleNail");
     }
 
     void Start()
@@ -42,15 +42,15 @@ public class Region : MonoBehaviour
 
     void OnNailPositionChanged()
     {
-        int temp = 0;
-        foreach (var item in objs)
+        int nailCount = 0;
+        foreach (var item in nails)
         {
             if (bounds.Contains(item.transform.position))
-                temp++;
+                nailCount++;
         }
 
-        bool boolTemp = (temp > allowedNailCount) ? true : false;
-        objRenderer.enabled = boolTemp;
-        allowPlay = !boolTemp;
+        bool tooManyNails = (nailCount > allowedNailCount) ? true : false;
+        objRenderer.enabled = tooManyNails;
+        allowPlay = !tooManyNails;
     }
 }

@@ -450,13 +450,13 @@ public class SPWoodballManagerT : MonoBehaviour
                                             finishTime = Time.time;
 
                                             // evaluate time
-                                            float effort = finishTime - startTime;
+                                            float timeInterval = finishTime - startTime;
 
                                             // get the magnitude
-                                            float selectedMagn = (pos - kickStartPos).magnitude;
+                                            float distance = (pos - kickStartPos).magnitude;
 
                                             // get the ratio
-                                            float speed = selectedMagn / effort;
+                                            float speed = distance / timeInterval;
 
                                             // get a vector
                                             diff = (pos - kickStartPos).normalized;

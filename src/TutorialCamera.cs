@@ -243,20 +243,20 @@ public class TutorialCamera : MonoBehaviour {
 			
 			camVertical = Vector3.Dot (transform.up, Vector3.up);
 		
-			float verticalOrbit = touch.deltaPosition.x;
-			float horizontalOrbit = - touch.deltaPosition.y;
+			float horizontalOrbit = touch.deltaPosition.x;
+			float verticalOrbit = - touch.deltaPosition.y;
 			
-			transform.RotateAround (targetPosition, Vector3.up, verticalOrbit * mouseOrbitSpeed * Time.deltaTime);
+			transform.RotateAround (targetPosition, Vector3.up, horizontalOrbit * mouseOrbitSpeed * Time.deltaTime);
 			
 			if (camVertical >= camVerticalMin && camVertical <= camVerticalMax) {
 
-				transform.RotateAround (targetPosition, transform.right, horizontalOrbit * mouseOrbitSpeed * Time.deltaTime);
+				transform.RotateAround (targetPosition, transform.right, verticalOrbit * mouseOrbitSpeed * Time.deltaTime);
 
 				camVertical = Vector3.Dot (transform.up, Vector3.up);
 				
 				if (camVertical < camVerticalMin || camVertical > camVerticalMax) {
 					
-					transform.RotateAround(targetPosition, transform.right, -horizontalOrbit * mouseOrbitSpeed * Time.deltaTime);
+					transform.RotateAround(targetPosition, transform.right, -verticalOrbit * mouseOrbitSpeed * Time.deltaTime);
 
 				}
 

@@ -4,11 +4,11 @@ public class UICameraFace : MonoBehaviour {
 
 	private void Update () {
 
-		Vector3 targetPost = transform.position + Camera.main.transform.rotation * -Vector3.back;
+		Vector3 targetPos = transform.position + Camera.main.transform.rotation * -Vector3.back;
 		
-		targetPost.y = transform.position.y;
+		targetPos.y = transform.position.y;
 		
-		transform.LookAt (targetPost, Vector3.up);
+		transform.LookAt (targetPos, Vector3.up);
 
 	}
 

@@ -100,7 +100,7 @@ public class UIManager : MonoBehaviour {
 	
 	private Invitation inv;
 
-	ObscuredBool isSplashOpen;
+	ObscuredBool isInvitationOpen;
 
 	ObscuredBool likeFacebook;
 
@@ -179,7 +179,7 @@ public class UIManager : MonoBehaviour {
 		}
 		
 		//4.STAR
-		PlayerStartCalculator((int)userSession.score);
+		PlayerStarCalculator((int)userSession.score);
 		
 		langCount=LanguageHandle.Instance.languageList.Length;
 		
@@ -220,10 +220,10 @@ public class UIManager : MonoBehaviour {
 			announcementsBtn.alpha = 1;
 			contentText.text=userSession.announcementsContent;
 
-			int packageHasCode = ObscuredPrefs.GetInt("AnnouncementsHash");
+			int savedHashCode = ObscuredPrefs.GetInt("AnnouncementsHash");
 			int packageHashCode = TextHash(contentText.text);
 
-			if(packageHashCode != packageHasCode){
+			if(packageHashCode != savedHashCode){
 				newImage.gameObject.SetActive(true);
 			}
 		}else{
@@ -380,9 +380,9 @@ public class UIManager : MonoBehaviour {
 		if (InvitationManager.Instance != null)
 		{
 			inv = InvitationManager.Instance.Invitation;
-			if (inv != null && !isSplashOpen)
+			if (inv != null && !isInvitationOpen)
 			{
-				isSplashOpen = true;
+				isInvitationOpen = true;
 				string someone = (inv.Inviter == null || inv.Inviter.DisplayName == null) ? "Someone" : inv.Inviter.DisplayName;
 				invitationText.text = someone.ToUpper() + " " + LanguageManager.Instance.GetTextValue("Invite");
 
@@ -723,10 +723,10 @@ public class UIManager : MonoBehaviour {
 			announcementsBtn.interactable = announcementsBtn.blocksRaycasts = true;
 			announcementsBtn.alpha = 1;
 			
-			int hasCode = ObscuredPrefs.GetInt("AnnouncementsHash");
+			int savedHashCode = ObscuredPrefs.GetInt("AnnouncementsHash");
 			int packageHashCode = TextHash(content);
 			
-			if(packageHashCode != hasCode){
+			if(packageHashCode != savedHashCode){
 				newImage.gameObject.SetActive(true);
 			}
 		}
@@ -918,7 +918,7 @@ public class UIManager : MonoBehaviour {
 				MultiplayerManager.AcceptInvitation(inv.InvitationId);
 				
 				pupInvitationHide();
-				isSplashOpen = false;
+				isInvitationOpen = false;
 				
 			}else{
 				pupInvitationDeclineBtnClick();
@@ -940,7 +940,7 @@ public class UIManager : MonoBehaviour {
 	public void pupInvitationDeclineBtnClick(){
 		InvitationManager.Instance.DeclineInvitation();
 		pupInvitationHide();
-		isSplashOpen = false;
+		isInvitationOpen = false;
 	}
 
 	//Waiting Opponent
@@ -1371,7 +1371,7 @@ public class UIManager : MonoBehaviour {
 
 
 	
-	public void PlayerStartCalculator(int score){
+	public void PlayerStarCalculator(int score){
 		int scoreStar=1;
 		
 		if(score >= 0 && score <= 50){
