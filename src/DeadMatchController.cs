@@ -138,7 +138,7 @@ public class DeadMatchController : MonoBehaviour
     void Awake()
     {
         LanguageManager languageManager = LanguageManager.Instance;
-        languageManager.ChangeLanguage(LanguageHandle.Instance.languageList[(int)UserSessionScript.Instance.language].name);
+        languageManager.ChangeLanguage(LanguageHandle.Instance.languageList[UserSessionScript.Instance.language].name);
 
         int seenBefore = PlayerPrefs.GetInt("SeenInstSetBefore");
         if (seenBefore == 0)

@@ -102,12 +102,11 @@ public class MultiplayerWoodBallManager : MonoBehaviour {
         userSession = UserSessionScript.Instance;
         slider.gameObject.SetActive(false);
 
-        Texture flagTexture = null;
         string textureName = ObscuredPrefs.GetString("CurrentFlagTexture");
         if (string.IsNullOrEmpty(textureName)) {
             textureName = "WBR";
         }
-        flagTexture = Resources.Load<Texture>("FlagTextures/" + textureName);
+        Texture flagTexture = Resources.Load<Texture>("FlagTextures/" + textureName);
 
         Sprite sprite = Resources.Load<Sprite>("FlagTextures/" + textureName + "-FLAG");
         localFlagImage.sprite = sprite;

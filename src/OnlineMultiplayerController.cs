@@ -171,7 +171,7 @@ public class OnlineMultiplayerController : MonoBehaviour {
 		instance=this;
 		userSession = UserSessionScript.Instance;
 		var languageManager = LanguageManager.Instance;
-		languageManager.ChangeLanguage(LanguageHandle.Instance.languageList[(int)userSession.language].name);
+		languageManager.ChangeLanguage(LanguageHandle.Instance.languageList[userSession.language].name);
 
 		MultiplayerManager mPManager=MultiplayerManager.Instance;
 		mPManager.playAgainRequestReceived=false;
@@ -182,7 +182,7 @@ public class OnlineMultiplayerController : MonoBehaviour {
         otherPlayerScore.text = localPlayerScore.text = localScore.ToString();
         coinText.text=coinCount.ToString();
 		userSession.coin -= userSession.gameTypeCost;
-		ObscuredPrefs.SetInt("Coin",(int)userSession.coin);
+		ObscuredPrefs.SetInt("Coin",userSession.coin);
 		localPlayerName.text=mPManager.myself.DisplayName.ToUpper();
 		chatContent.text += "<color=#808080ff>"+localPlayerName.text+" "+languageManager.GetTextValue("ConnectedGame")+"</color>\n";
 		PlayerStarCalculator(userSession.score,localStarContainer);
@@ -589,8 +589,8 @@ public class OnlineMultiplayerController : MonoBehaviour {
 		{
 			userSession.coin+=coinCount;
 		}
-		ObscuredPrefs.SetInt("Coin",(int)userSession.coin);
-		ObscuredPrefs.SetInt("Score",(int)userSession.score);
+		ObscuredPrefs.SetInt("Coin",userSession.coin);
+		ObscuredPrefs.SetInt("Score",userSession.score);
 
 		finishScreenAnimator.gameObject.SetActive(true);
 		IsFinishPanel=true;

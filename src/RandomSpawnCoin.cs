@@ -76,10 +76,9 @@ public class RandomSpawnCoin : MonoBehaviour
     {
         int mask = 1 << 10;
         Collider[] hitColliders = Physics.OverlapSphere(randomPos, 0.115f, mask);
-		int i = 0;
         if (hitColliders.Length > 0)
 		{
-            Vector3 pos = hitColliders[i].transform.position;
+            Vector3 pos = hitColliders[0].transform.position;
             pos.y = randomPos.y;
             Vector3 dir = randomPos - pos;
             float d = dir.magnitude;

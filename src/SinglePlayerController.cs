@@ -368,7 +368,7 @@ public class SinglePlayerController : MonoBehaviour
                 UserSessionScript.Instance.coin += coinCount;
 
         // Save to prefs
-        ObscuredPrefs.SetInt("Coin", (int)UserSessionScript.Instance.coin);
+        ObscuredPrefs.SetInt("Coin", UserSessionScript.Instance.coin);
 
         //the ui manamgement
         finishScreenAnimator.gameObject.SetActive(true);

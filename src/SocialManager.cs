@@ -80,7 +80,7 @@ public class SocialManager : MonoBehaviour {
 			
 			UserSessionScript.Instance.coin += ProjectConsts.videoWatchCoin;
 
-			ObscuredPrefs.SetInt("Coin", (int)UserSessionScript.Instance.coin);
+			ObscuredPrefs.SetInt("Coin", UserSessionScript.Instance.coin);
 
 		}
 

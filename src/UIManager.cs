@@ -179,7 +179,7 @@ public class UIManager : MonoBehaviour {
 		}
 		
 		//4.STAR
-		PlayerStarCalculator((int)userSession.score);
+		PlayerStarCalculator(userSession.score);
 		
 		langCount=LanguageHandle.Instance.languageList.Length;
 		
@@ -234,7 +234,7 @@ public class UIManager : MonoBehaviour {
 			if(success){
 				loginText.text = languageManager.GetTextValue("SignOut");
 				leaderBoardBtn.interactable = true;
-				Social.ReportScore((long)userSession.score, "YOUR_LEADERBOARD_ID", OK => { });
+				Social.ReportScore(userSession.score, "YOUR_LEADERBOARD_ID", OK => { });
 				cloudLoadBtn.alpha = 1;
 				cloudLoadBtn.interactable = cloudLoadBtn.blocksRaycasts = true;
 
@@ -425,7 +425,7 @@ public class UIManager : MonoBehaviour {
 				
 			case MultiplayerManager.GameState.Playing:
 				MultiplayerManager.Instance.SendNamePack();
-				MultiplayerManager.Instance.SendScorePack((int)userSession.score);
+				MultiplayerManager.Instance.SendScorePack(userSession.score);
 				string currentFlagTexture = ObscuredPrefs.GetString("CurrentFlagTexture");
 				if(string.IsNullOrEmpty(currentFlagTexture)){
 					currentFlagTexture = "WBR";
@@ -1248,7 +1248,7 @@ public class UIManager : MonoBehaviour {
 	public void winMainLeaderBoardBtnClick(){
 		if(PlayGamesPlatform.Instance.IsAuthenticated()){
 			BtnClickSoundPlay(0.3f);
-			Social.ReportScore((long)userSession.score, "YOUR_LEADERBOARD_ID", success => {});
+			Social.ReportScore(userSession.score, "YOUR_LEADERBOARD_ID", success => {});
 			Social.ShowLeaderboardUI();
 		}
 	}

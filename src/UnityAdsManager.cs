@@ -58,7 +58,7 @@ public class UnityAdsManager : MonoBehaviour
 			coinText.text = SmartLocalization.LanguageManager.Instance.GetTextValue ("EarnedCoinText").Replace("{1}", ProjectConsts.videoWatchCoin.ToString());
 			UserSessionScript.Instance.Coin += ProjectConsts.videoWatchCoin;
             
-            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("Coin", (int)UserSessionScript.Instance.coin);
+            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("Coin", UserSessionScript.Instance.coin);
 			break;
 		case ShowResult.Skipped:
 			// ödülü göndermiyoruz

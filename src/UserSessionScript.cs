@@ -57,10 +57,10 @@ public class UserSessionScript : MonoBehaviour {
 
 	public int Coin {
 		get {
-			return (int)coin;
+			return coin;
 		}
 		set {
-			coin = (ObscuredInt)value;
+			coin = value;
 			if (OnCoinChanged != null) {
 				OnCoinChanged ();
 			}
@@ -166,13 +166,11 @@ public class UserSessionScript : MonoBehaviour {
     public void ConstructGameDataString()
     {
         gameDataString = "Score:" + score + ";" + "Coin:" + coin + ";";
-        string str = string.Empty;
-        str = ObscuredPrefs.GetString("OwnedCoins");
+        string str = ObscuredPrefs.GetString("OwnedCoins");
         if (!string.IsNullOrEmpty(str))
         {
             gameDataString += "OwnedCoins:" + str + ";";
         }
-        str = string.Empty;
         str = ObscuredPrefs.GetString("OwnedFlags");
         if (!string.IsNullOrEmpty(str))
         {
