@@ -386,11 +386,11 @@ public class UIManager : MonoBehaviour {
 				string someone = (inv.Inviter == null || inv.Inviter.DisplayName == null) ? "Someone" : inv.Inviter.DisplayName;
 				invitationText.text = someone.ToUpper() + " " + LanguageManager.Instance.GetTextValue("Invite");
 
-				if(inv.Variant == 3){
+				if(inv.Variant == MultiplayerManager.GameTypeLessVariant){
 					invitationEntyFeeText.text = ProjectConsts.gameTypeLessEntryFee.ToString();
 					invitationPriceText.text = ProjectConsts.gameTypeLessAward.ToString();
 					userSession.gameTypeCost = ProjectConsts.gameTypeLessEntryFee;
-				}else if(inv.Variant == 4){
+				}else if(inv.Variant == MultiplayerManager.GameTypeMediumVariant){
 					invitationEntyFeeText.text = ProjectConsts.gameTypeMediumEntryFee.ToString();
 					invitationPriceText.text = ProjectConsts.gameTypeMediumAward.ToString();
 					userSession.gameTypeCost = ProjectConsts.gameTypeMediumEntryFee;
@@ -909,9 +909,9 @@ public class UIManager : MonoBehaviour {
 	//INVATITION SCREEN
 	public void pupInvitationAcceptBtnClick(){
 		//version compatible
-		if(inv.Variant == 3 ||
-		   inv.Variant == 4 ||
-		   inv.Variant == 5){
+		if(inv.Variant == MultiplayerManager.GameTypeLessVariant ||
+		   inv.Variant == MultiplayerManager.GameTypeMediumVariant ||
+		   inv.Variant == MultiplayerManager.GameTypeHighVariant){
 			if(userSession.coin >= userSession.gameTypeCost){
 				
 				InvitationManager.Instance.Clear();
@@ -929,7 +929,7 @@ public class UIManager : MonoBehaviour {
 				
 			}
 		}else
-			if(inv.Variant > 5){
+			if(inv.Variant > MultiplayerManager.GameTypeHighVariant){
 				pupInvitationDeclineBtnClick();
 				pupUpgradeShow();
 			}else{
@@ -985,19 +985,19 @@ public class UIManager : MonoBehaviour {
 	public void winGameTypeLessClick(){
 		userSession.gameTypeCost = ProjectConsts.gameTypeLessEntryFee;
 
-		GameTypeBtnClick(3u);
+		GameTypeBtnClick(MultiplayerManager.GameTypeLessVariant);
 	}
 
 	public void winGameTypeMediumClick(){
 		userSession.gameTypeCost = ProjectConsts.gameTypeMediumEntryFee;
 		
-		GameTypeBtnClick(4u);
+		GameTypeBtnClick(MultiplayerManager.GameTypeMediumVariant);
 	}
 
 	public void winGameTypeHighClick(){
 		userSession.gameTypeCost = ProjectConsts.gameTypeHighEntryFee;
 		
-		GameTypeBtnClick(5u);
+		GameTypeBtnClick(MultiplayerManager.GameTypeHighVariant);
 	}
 	public void GameTypeBtnClick(uint variant){
 		if(userSession.coin >= userSession.gameTypeCost){
