@@ -113,7 +113,7 @@ public class CreateYourAreaTests : GameTest
 	}
 
 	[Fact]
-	public void Job18_CreateYourArea()
+	public void CreateYourArea()
 	{
 		ObscuredPrefs.SetString("CurrentUsedArea", "CreateYourArea");
 		StartGame();
@@ -161,7 +161,7 @@ public class CreateYourAreaTests : GameTest
 	}
 
 	[Fact]
-	public void Job19_CreateYourAreaTutorial()
+	public void CreateYourAreaTutorial()
 	{
 		Load("CreateYourArea");
 		CYATutorial t = CYATutorial.Instance;

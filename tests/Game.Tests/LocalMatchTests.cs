@@ -121,7 +121,7 @@ public class LocalMatchTests : GameTest
 	}
 
 	[Fact]
-	public void Job15_LocalTwoPlayerMatch()
+	public void LocalTwoPlayerMatch()
 	{
 		Start(true);
 		Assert.Equal("LocalMultiplayer", Application.loadedLevelName);
@@ -153,7 +153,7 @@ public class LocalMatchTests : GameTest
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
-	public void Job15_CamerasAndTheTurnTimer(bool sameSide)
+	public void CamerasAndTheTurnTimer(bool sameSide)
 	{
 		Start(sameSide);
 		Assert.Equal(sameSide, other == null);
@@ -174,7 +174,7 @@ public class LocalMatchTests : GameTest
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
-	public void Job15_PickedCoinsTurnIntoGoalsThreeToOne_PaidDoubledAtNight(bool localWins)
+	public void PickedCoinsTurnIntoGoalsThreeToOne_PaidDoubledAtNight(bool localWins)
 	{
 		ObscuredPrefs.SetString("CurrentDayNightMode", "NightTime");
 		Start(true, "1");

@@ -27,7 +27,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job1_Splash()
+	public void Splash()
 	{
 		Host.sceneBuilder += name => { if (name == "Splash") Object.FindObjectOfType<SplashScreen>().image.color = new Color(1f, 1f, 1f, 0f); };
 		Host.LoadScene("Splash");
@@ -49,7 +49,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job2_MainMenuAndItsWindows()
+	public void MainMenuAndItsWindows()
 	{
 		StartGame();
 		Assert.Equal(("0", "50"), (UI.scoreText.text, UI.coinText.text));
@@ -111,7 +111,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job3_SessionKeptBetweenRuns()
+	public void SessionKeptBetweenRuns()
 	{
 		StartGame();
 		UserSessionScript s = UserSessionScript.Instance;
@@ -145,7 +145,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job4_Options()
+	public void Options()
 	{
 		StartGame();
 		UI.winMainOptionsBtnClick();
@@ -191,7 +191,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job5_Language()
+	public void Language()
 	{
 		StartIn("en-US");
 		Text label = Scenes.Make<Text>("Label");

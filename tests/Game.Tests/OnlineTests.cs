@@ -128,7 +128,7 @@ public class OnlineTests : GameTest
 	}
 
 	[Fact]
-	public void Job16_OnlineMatch()
+	public void OnlineMatch()
 	{
 		StartGame();
 		Enter("accept", 4, "p_zoe");
@@ -150,7 +150,7 @@ public class OnlineTests : GameTest
 	}
 
 	[Fact]
-	public void Job16_SecondPlayerWaitsForTheNailsThenPlaysAfterTheOpponentsKick()
+	public void SecondPlayerWaitsForTheNailsThenPlaysAfterTheOpponentsKick()
 	{
 		StartGame();
 		Enter("accept", 3);
@@ -199,7 +199,7 @@ public class OnlineTests : GameTest
 	[InlineData("accept", 2, 50, 50, "pupVersionDiff")]
 	[InlineData("inbox", 2, 50, 50, "pupVersionDiff")]
 	[InlineData("decline", 3, 50, 5, "pupInvitation")]
-	public void Job16_EntryFeeByVariantAndTheRefusedEntries(string via, int variant, int coins, int fee, string expect)
+	public void EntryFeeByVariantAndTheRefusedEntries(string via, int variant, int coins, int fee, string expect)
 	{
 		StartGame();
 		UserSessionScript session = UserSessionScript.Instance;
@@ -217,7 +217,7 @@ public class OnlineTests : GameTest
 	}
 
 	[Fact]
-	public void Job16_TurnMessagesRoundTrip()
+	public void TurnMessagesRoundTrip()
 	{
 		StartGame();
 		Enter("accept", 3, "p_zoe");
@@ -256,7 +256,7 @@ public class OnlineTests : GameTest
 	}
 
 	[Fact]
-	public void Job16_PlayerMessagesRoundTrip()
+	public void PlayerMessagesRoundTrip()
 	{
 		StartGame();
 		UserSessionScript.Instance.score = 400;
@@ -310,7 +310,7 @@ public class OnlineTests : GameTest
 	[InlineData("left", "OpponentLeftGame", 50 - 5 + 5 * 3, 3)]
 	[InlineData("pause", "PlayerLeftGame", 50 - 5, 0)]
 	[InlineData("timeout", "ConnectionLost", 50 - 5, 0)]
-	public void Job16_DisconnectAndTimeoutOpenTheDisconnectPanel(string cause, string text, int coins, int score)
+	public void DisconnectAndTimeoutOpenTheDisconnectPanel(string cause, string text, int coins, int score)
 	{
 		StartGame();
 		ObscuredPrefs.SetString("CurrentDayNightMode", "NightTime");

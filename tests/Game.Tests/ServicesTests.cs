@@ -59,7 +59,7 @@ public class ServicesTests : GameTest, IDisposable
 	static string SavedGame(string name) { return Path.Combine(Application.persistentDataPath, "SavedGames", name + ".sav"); }
 
 	[Fact]
-	public void Job6_Announcements()
+	public void Announcements()
 	{
 		Serve();
 		StartGame();
@@ -97,7 +97,7 @@ public class ServicesTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void Job7_PlayGamesSignInAndLeaderboard()
+	public void PlayGamesSignInAndLeaderboard()
 	{
 		StartGame();
 		UIManager ui = UIManager.Instance;
@@ -144,7 +144,7 @@ public class ServicesTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void Job9_BuyCoinsBillingUnpaid()
+	public void BuyCoinsBillingUnpaid()
 	{
 		StartGame();
 		UIManager ui = UIManager.Instance;
@@ -162,7 +162,7 @@ public class ServicesTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void Job10_FreeCoins()
+	public void FreeCoins()
 	{
 		StartGame();
 		UIManager ui = UIManager.Instance;
@@ -221,7 +221,7 @@ public class ServicesTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void Job17_CloudSave()
+	public void CloudSave()
 	{
 		ObscuredPrefs.SetString("OwnedFlags", "TR-DE");
 		StartGame();

@@ -147,7 +147,7 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
-	public void Job14_SinglePlayerMatchAgainstTheAI()
+	public void SinglePlayerMatchAgainstTheAI()
 	{
 		Play();
 		Pull(new Vector3(0f, 0.2f, -1f));
@@ -270,7 +270,7 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
-	public void Job11_Ads()
+	public void Ads()
 	{
 		Play();
 		BannerView banner = AdManager.Instance.banner;
@@ -330,7 +330,7 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
-	public void Job12_RewardVideoAfterAMatch()
+	public void RewardVideoAfterAMatch()
 	{
 		Play();
 		Goals("LocalKale", 3);
@@ -371,7 +371,7 @@ public class SinglePlayerTests : GameTest
 	}
 
 	[Fact]
-	public void Job13_ShareOnFacebookTwitter()
+	public void ShareOnFacebookTwitter()
 	{
 		Play();
 		Again(false);

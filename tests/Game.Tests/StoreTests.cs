@@ -48,7 +48,7 @@ public class StoreTests : GameTest
 	static string Label(Component item) { return item.transform.GetChild(0).GetComponentInChildren<Text>().text; }
 
 	[Fact]
-	public void Job8_StoreItems()
+	public void StoreItems()
 	{
 		UIManager ui = Store();
 		var classic = (CustomCoinItem)Item(typeof(CustomCoinItem), "Classic", 0, true);

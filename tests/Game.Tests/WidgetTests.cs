@@ -16,7 +16,7 @@ public class WidgetTests : GameTest
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
-	public void Job20_HintsOpenAfterTheirWaitUnlessUsed(bool zoomUsed)
+	public void HintsOpenAfterTheirWaitUnlessUsed(bool zoomUsed)
 	{
 		Reminder r = Make<Reminder>("Reminder");
 		r.zoomCamWaitTime = 3f;
@@ -33,7 +33,7 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
-	public void Job20_EmoticonPanelsSwitch()
+	public void EmoticonPanelsSwitch()
 	{
 		Emoticons e = Make<Emoticons>("Emoticons");
 		Assert.True(Open(e.blackEmoticons, "Open"));
@@ -48,7 +48,7 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
-	public void Job20_OrbitButtonToggles()
+	public void OrbitButtonToggles()
 	{
 		Assert.False(Make<Button>("Pull").gameObject.AddComponent<CameraTouch>().gameObject.activeSelf);
 		UserSessionScript.Instance.shoot2 = 1;
@@ -61,7 +61,7 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
-	public void Job20_OutlinesRecolour()
+	public void OutlinesRecolour()
 	{
 		StoreItem item = null;
 		Outline outline = null;
@@ -73,7 +73,7 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
-	public void Job20_ClosedPanelsDeactivate()
+	public void ClosedPanelsDeactivate()
 	{
 		Animator panel = Make<Animator>("Panel");
 		panel.SetBool("IsOpen", true);
@@ -85,7 +85,7 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
-	public void Job20_SpriteStripsStepAndWrap()
+	public void SpriteStripsStepAndWrap()
 	{
 		RectTransform a = null, b = null;
 		ReminderItem hint = null;
@@ -112,7 +112,7 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
-	public void Job20_RotatorSpins()
+	public void RotatorSpins()
 	{
 		ActRotatorExample r = Make<ActRotatorExample>("Rotator");
 		r.speed = 30f;
@@ -121,7 +121,7 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
-	public void Job20_LabelFacesTheCamera()
+	public void LabelFacesTheCamera()
 	{
 		Camera cam = Make<Camera>("Main");
 		cam.tag = "MainCamera";
@@ -133,7 +133,7 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
-	public void Job20_CoinLabelFollowsTheSession()
+	public void CoinLabelFollowsTheSession()
 	{
 		Text label = Make<Text>("Coins");
 		label.gameObject.AddComponent<CoinTextHandler>();
