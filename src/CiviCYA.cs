@@ -36,8 +36,8 @@ public class CiviCYA : MonoBehaviour
 
     public void OnTestMode()
     {
-        CapsuleCollider sc = GetComponent<CapsuleCollider>();
-        sc.enabled = !sc.enabled;
+        CapsuleCollider capsule = GetComponent<CapsuleCollider>();
+        capsule.enabled = !capsule.enabled;
         if (rb)
         {
             rb.isKinematic = rb.isKinematic == true ? false : true;
